@@ -74,41 +74,41 @@ namespace DatabaseManager.Handler
 
                     // The loop body runs at most once. A failed configuration step or an earlier
                     // archive's failure keeps ok false, so later archives are skipped. Inside,
-                    // each call overwrites ok, so only the last step's result counts.
+                    // the first step that fails skips the steps after it.
                     while (ok && !updated)
                     {
                         //1
                         ok = _archiveScripts.UpdateArchiveDatabaseStructure(con, adm);
                         //2 
-                        ok = _archiveScripts.UpdatePreview(con, adm);
+                        if (ok) ok = _archiveScripts.UpdatePreview(con, adm);
                         //3
-                        ok = _archiveScripts.UpdateDocumentVersion(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateDocumentVersion(con, database.Type, database.Name);
                         //4
-                        ok = _archiveScripts.UpdateAttributetbl(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateAttributetbl(con, database.Type, database.Name);
                         //5
-                        ok = _archiveScripts.UpdateCategoryGroups(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateCategoryGroups(con, database.Type, database.Name);
                         //6
-                        ok = _archiveScripts.UpdateCategoryAutomaticDelete(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateCategoryAutomaticDelete(con, database.Type, database.Name);
                         //7
-                        ok = _archiveScripts.UpdateAnnotations(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateAnnotations(con, database.Type, database.Name);
                         //7_5
-                        ok = _archiveScripts.UpdateSearchConfig(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateSearchConfig(con, database.Type, database.Name);
                         //7_7
-                        ok = _archiveScripts.CreateSearchTemplateTable(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.CreateSearchTemplateTable(con, database.Type, database.Name);
                         //7_8
-                        ok = _archiveScripts.UpdateAttributeRequiredField(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateAttributeRequiredField(con, database.Type, database.Name);
                         //1_6
-                        ok = _archiveScripts.UpdateArchive_16(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateArchive_16(con, database.Type, database.Name);
                         //1_8
-                        ok = _archiveScripts.UpdateArchive_18(con, database.Type, database.Name);
+                        if (ok) ok = _archiveScripts.UpdateArchive_18(con, database.Type, database.Name);
                         //1_9
-                        ok = _archiveScripts.UpdateArchive_19(con, adm);
+                        if (ok) ok = _archiveScripts.UpdateArchive_19(con, adm);
                         //1_10
-                        ok = _archiveScripts.UpdateArchive_110(con, adm);
+                        if (ok) ok = _archiveScripts.UpdateArchive_110(con, adm);
                         //1_11
-                        ok = _archiveScripts.UpdateArchive_1_11(con, adm);
+                        if (ok) ok = _archiveScripts.UpdateArchive_1_11(con, adm);
                         //1_12
-                        ok = _archiveScripts.UpdateArchive_1_12(con, adm);
+                        if (ok) ok = _archiveScripts.UpdateArchive_1_12(con, adm);
                         // Ends the single pass; this is not a success flag for the steps.
                         updated = true;
                     }

@@ -5,14 +5,10 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using DatabaseManager.Handler;
-using CustomExceptions;
 using ManagementLib;
 using Newtonsoft.Json;
 using System.Globalization;
-using Services.FileHashTable;
 using ManagementService;
-using Services.Helper;
-using Services;
 using ManagementLib.Models;
 
 namespace DatabaseManager.Scripts
@@ -62,8 +58,15 @@ namespace DatabaseManager.Scripts
                 if(tblExist)
                 {
                     cmd.CommandText = renametbl.Replace("@DB", DBName);
-                    Globals.AddParam(cmd, "@oldName", "Metadata");
-                    Globals.AddParam(cmd, "@newName", "DocumentBinaryMetadata");
+                    if (Type == "MySQL")
+                    {
+                        cmd.CommandText = cmd.CommandText.Replace("@oldName", "Metadata").Replace("@newName", "DocumentBinaryMetadata");
+                    }
+                    else
+                    {
+                        Globals.AddParam(cmd, "@oldName", "Metadata");
+                        Globals.AddParam(cmd, "@newName", "DocumentBinaryMetadata");
+                    }
 
                     cmd.ExecuteNonQuery();
                     cmd.Parameters.Clear();
@@ -320,7 +323,7 @@ namespace DatabaseManager.Scripts
                             }
                             else
                             {
-                                cmd.CommandText = "CREATE Table " + binDBFull + @".DocumentPreviewDat(
+                                cmd.CommandText = "CREATE Table " + binDBFull + @".DocumentPreviewData(
                                                         BinaryDataID char(36) NOT NULL PRIMARY KEY,
                                                         BinaryData varbinary(max) NOT NULL
                                                     );";
@@ -473,7 +476,7 @@ namespace DatabaseManager.Scripts
             try
             {
                 cmd.CommandText = tblExists.Replace("@DB", DBName);
-                Globals.AddParam(cmd, "@Table", "DocumentBinaryVersion");
+                Globals.AddParam(cmd, "@Table", "CategoryGroup");
 
                 bool tblExist = DBVersionControl.ScalarHelper(cmd.ExecuteScalar()) == 1;
                 cmd.Parameters.Clear();
@@ -1345,7 +1348,7 @@ namespace DatabaseManager.Scripts
 
                 if (colExist)
                 {
-                    Console.WriteLine("UpdateArchive_1_11 - step: Adjust document table - no change necessary");
+                    Console.WriteLine("UpdateArchive_1_11 - step: Adjust category table - no change necessary");
                 }
                 else
                 {
@@ -1412,7 +1415,7 @@ namespace DatabaseManager.Scripts
 
                 if (colExist)
                 {
-                    Console.WriteLine("UpdateArchive_1_11 - step: Adjust category table - no change necessary");
+                    Console.WriteLine("UpdateArchive_1_11 - step: Adjust document table - no change necessary");
                 }
                 else
                 {
@@ -1704,7 +1707,7 @@ namespace DatabaseManager.Scripts
                     }
                     else
                     {
-                        Console.WriteLine("UpdateArchive_110 - step: change " + AttributeValuePart + " column type - no change necessary");
+                        Console.WriteLine("UpdateArchive_1_12 - step: change " + AttributeValuePart + " column type - no change necessary");
                     }
                 }
 
@@ -1803,8 +1806,8 @@ namespace DatabaseManager.Scripts
                     else return "USE @DB; SELECT DATA_TYPE FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = '@Table' AND COLUMN_NAME = '@col';";
 
                 case "renametbl":
-                    // Table names are bound as parameters here and passed to sp_rename on SQL
-                    // Server. On MySQL, RENAME TABLE sees the placeholders as they stand.
+                    // Table names are bound as parameters and passed to sp_rename on SQL Server.
+                    // On MySQL the caller replaces the placeholders in the text.
                     if (DBType == "MySQL") return "USE @DB; RENAME TABLE @oldName TO @newName";
                     else return "USE @DB; exec sp_rename @oldName , @newName";
 
