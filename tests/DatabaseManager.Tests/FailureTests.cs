@@ -1,4 +1,3 @@
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace DatabaseManager.Tests
@@ -27,13 +26,7 @@ namespace DatabaseManager.Tests
         {
             string name = Harness.NewArchiveName();
             string dir = Harness.LoadSamples(name);
-            using (var con = new SqliteConnection($"Data Source={dir}/stubs/data/config.db"))
-            using (SqliteCommand cmd = con.CreateCommand())
-            {
-                con.Open();
-                cmd.CommandText = "DROP TABLE License";
-                cmd.ExecuteNonQuery();
-            }
+            Harness.ConfigScalar(dir, "DROP TABLE License");
 
             (int exitCode, _) = Harness.Run(dir);
 

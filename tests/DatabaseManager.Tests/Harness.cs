@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Microsoft.Data.Sqlite;
 using MySqlConnector;
 using Xunit;
 
@@ -77,6 +78,17 @@ namespace DatabaseManager.Tests
             var settings = new MySqlConnectionStringBuilder(MySqlSetting) { Database = database };
             using (var con = new MySqlConnection(settings.ConnectionString))
             using (MySqlCommand cmd = con.CreateCommand())
+            {
+                con.Open();
+                cmd.CommandText = sql;
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        public static object ConfigScalar(string dir, string sql)
+        {
+            using (var con = new SqliteConnection($"Data Source={dir}/stubs/data/config.db"))
+            using (SqliteCommand cmd = con.CreateCommand())
             {
                 con.Open();
                 cmd.CommandText = sql;

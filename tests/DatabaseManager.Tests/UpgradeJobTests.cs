@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace DatabaseManager.Tests
@@ -28,16 +27,7 @@ namespace DatabaseManager.Tests
 
         public object Archive(string sql) => Harness.Scalar(Name, sql);
 
-        public object Config(string sql)
-        {
-            using (var con = new SqliteConnection($"Data Source={Dir}/stubs/data/config.db"))
-            using (SqliteCommand cmd = con.CreateCommand())
-            {
-                con.Open();
-                cmd.CommandText = sql;
-                return cmd.ExecuteScalar();
-            }
-        }
+        public object Config(string sql) => Harness.ConfigScalar(Dir, sql);
     }
 
     public class UpgradeJobTests : IClassFixture<UpgradedSample>
