@@ -19,6 +19,6 @@ namespace ManagementLib
 
         public const string MySQLUpdateBinIndices = "CREATE INDEX IDX_docbindata ON @DBName.DocumentBinaryData (BinaryDataID, FileName);";
 
-        public const string MSSQLUpdateBinIndices = MySQLUpdateBinIndices;
+        public const string MSSQLUpdateBinIndices = "CREATE INDEX IDX_docbindata ON @DBName.dbo.DocumentBinaryData (BinaryDataID, FileName);";
     }
 }

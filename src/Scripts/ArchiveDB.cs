@@ -1136,9 +1136,8 @@ namespace DatabaseManager.Scripts
 
                             if (!indexExist)
                             {
-                                // The index script receives the database name including ".dbo" on
-                                // SQL Server, since binDBFull is not reset between the check and
-                                // this call.
+                                // The index script receives the bare binary database name; on SQL
+                                // Server the script itself adds the ".dbo" schema.
                                 cmd.CommandText = Type == "MySQL" ? Queries.MySQLUpdateBinIndices.Replace("@DBName", binDBFull) : Queries.MSSQLUpdateBinIndices.Replace("@DBName", binDBFull);
                                 cmd.ExecuteNonQuery();
                             }
