@@ -18,7 +18,7 @@ namespace DatabaseManager.Tests
             _con = new SqliteConnection($"Data Source={_file}");
             _con.Open();
             Execute("CREATE TABLE Roles (RoleID char(36) NOT NULL PRIMARY KEY, Name varchar(255));" +
-                    $"INSERT INTO Roles VALUES ('{Administrator}', 'Administrator'), ('33330000-0000-0000-0000-000000000000', 'Reader');" +
+                    "INSERT INTO Roles VALUES (@Administrator, 'Administrator'), ('33330000-0000-0000-0000-000000000000', 'Reader');" +
                     "CREATE TABLE Config (Setting varchar(255), Value varchar(255));");
         }
 
@@ -33,6 +33,7 @@ namespace DatabaseManager.Tests
             using (SqliteCommand cmd = _con.CreateCommand())
             {
                 cmd.CommandText = sql;
+                cmd.Parameters.AddWithValue("@Administrator", Administrator);
                 return cmd.ExecuteScalar();
             }
         }
@@ -47,8 +48,8 @@ namespace DatabaseManager.Tests
 
             const string granted = "DeleteDocument + DeleteDocumentPermanent + ViewDeletedDocuments + RestoreDocument + ArchiveDocument" +
                                    " + AddAnnotation + MoveDocument + EditLinks + ViewLinks + ResetIndex + GlobalSearch";
-            Assert.Equal(11L, Execute($"SELECT {granted} FROM Roles WHERE RoleID = '{Administrator}'"));
-            Assert.Equal(0L, Execute($"SELECT {granted} FROM Roles WHERE RoleID <> '{Administrator}'"));
+            Assert.Equal(11L, Execute($"SELECT {granted} FROM Roles WHERE RoleID = @Administrator"));
+            Assert.Equal(0L, Execute($"SELECT {granted} FROM Roles WHERE RoleID <> @Administrator"));
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace DatabaseManager.Tests
                 : "";
         }
 
-        public static object Scalar(string database, string sql)
+        public static object Scalar(string database, string sql, params MySqlParameter[] parameters)
         {
             var settings = new MySqlConnectionStringBuilder(MySqlSetting) { Database = database };
             using (var con = new MySqlConnection(settings.ConnectionString))
@@ -81,6 +81,7 @@ namespace DatabaseManager.Tests
             {
                 con.Open();
                 cmd.CommandText = sql;
+                cmd.Parameters.AddRange(parameters);
                 return cmd.ExecuteScalar();
             }
         }
@@ -97,10 +98,10 @@ namespace DatabaseManager.Tests
         }
 
         public static bool ColumnExists(string database, string table, string column) =>
-            Scalar(database, $"SHOW COLUMNS FROM {table} LIKE '{column}'") != null;
+            Scalar(database, $"SHOW COLUMNS FROM {table} LIKE @Column", new MySqlParameter("@Column", column)) != null;
 
         public static bool DatabaseExists(string database) =>
-            Convert.ToInt32(Scalar("information_schema", $"SELECT COUNT(*) FROM SCHEMATA WHERE SCHEMA_NAME = '{database}'")) == 1;
+            Convert.ToInt32(Scalar("information_schema", "SELECT COUNT(*) FROM SCHEMATA WHERE SCHEMA_NAME = @Name", new MySqlParameter("@Name", database))) == 1;
 
         private static string FindRepoRoot()
         {
