@@ -208,10 +208,10 @@ namespace DatabaseManager.Scripts
                             cmd.ExecuteNonQuery();
 
                             // This is a correlated subquery against Document in the main database,
-                            // matched on BinaryDataID. A binary row with no matching document gets
-                            // NULL here.
-                            cmd.CommandText = $"USE {DBName}; UPDATE {binDBFull}.DocumentBinaryData SET FileName = (" +
-                                $"SELECT DocumentName FROM Document WHERE Document.BinaryDataID = {binDBFull}.DocumentBinaryData.BinaryDataID);";
+                            // matched on BinaryDataID. A binary row with no matching document keeps
+                            // 'ERR'.
+                            cmd.CommandText = $"USE {DBName}; UPDATE {binDBFull}.DocumentBinaryData SET FileName = COALESCE((" +
+                                $"SELECT DocumentName FROM Document WHERE Document.BinaryDataID = {binDBFull}.DocumentBinaryData.BinaryDataID), FileName);";
                             cmd.ExecuteNonQuery();
                         }
                         else
@@ -484,6 +484,7 @@ namespace DatabaseManager.Scripts
                 if (tblExist)
                 {
                     Console.WriteLine("UpdateCategoryGroups - no change necessary");
+                    cmd.Dispose();
                     return true;
                 }
 

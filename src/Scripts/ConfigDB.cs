@@ -38,8 +38,11 @@ namespace DatabaseManager.Scripts
                 // is missing, that column is never added.
                 if (count == 0)
                 {
-                    // The statements run one after another as a single batch; a failure partway
-                    // leaves earlier columns added and the exception goes to the catch.
+                    // The statements run one after another as a single batch in a transaction
+                    // with the role updates; a failure partway goes to the catch, and closing the
+                    // connection rolls it all back, so a rerun finds the columns missing.
+                    SqliteTransaction transaction = con.BeginTransaction();
+                    cmd.Transaction = transaction;
                     cmd.CommandText =
                         "ALTER TABLE Roles ADD DeleteDocument INT; ALTER TABLE Roles ADD DeleteDocumentPermanent INT; ALTER TABLE Roles ADD ViewDeletedDocuments INT; ALTER TABLE Roles ADD RestoreDocument INT; ALTER TABLE Roles ADD ArchiveDocument INT;";
                     cmd.ExecuteNonQuery();
@@ -78,6 +81,7 @@ namespace DatabaseManager.Scripts
                             cmd.Parameters.Clear();
                         }
 
+                    transaction.Commit();
                     cmd.Dispose();
 
                     //Return and signal that the DB has been updated

@@ -21,6 +21,8 @@ namespace DatabaseManager.Tests
         {
             Dir = Harness.LoadSamples(Name);
             Harness.LoadSamples(Name + "_Retired");
+            // binary data that no document names
+            Harness.Scalar($"{Name}_BinaryData_2022", "INSERT INTO DocumentBinaryData VALUES ('f0000000-0000-0000-0000-0000000000ff', 'x')");
             First = Harness.Run(Dir);
             Second = Harness.Run(Dir);
         }
@@ -89,6 +91,8 @@ namespace DatabaseManager.Tests
             Assert.True(Harness.ColumnExists(_sample.Name, "AttributeValue_Time", "DocumentID"));
             Assert.Equal("invoice-0815.pdf", Harness.Scalar($"{_sample.Name}_BinaryData_2022",
                 "SELECT FileName FROM DocumentBinaryData WHERE BinaryDataID = 'f0000000-0000-0000-0000-000000000001'"));
+            Assert.Equal("ERR", Harness.Scalar($"{_sample.Name}_BinaryData_2022",
+                "SELECT FileName FROM DocumentBinaryData WHERE BinaryDataID = 'f0000000-0000-0000-0000-0000000000ff'"));
             // versions and category groups, one row a category
             Assert.Equal(2L, _sample.Archive("SELECT COUNT(*) FROM DocumentBinaryVersion WHERE CreationUser IS NOT NULL"));
             Assert.Equal(2L, _sample.Archive("SELECT COUNT(*) FROM CategoryGroup_Category"));
